@@ -1,0 +1,20 @@
+using UnityEngine;
+
+[System.Serializable]
+public class TitleTextSetup : MonoBehaviour
+{
+	public TextAsset itsTextAsset;
+
+	public TitleTextSetup()
+	{
+	}
+
+	/// <summary>
+	/// Requires a TextMesh and a Renderer on the same object; text comes from the assigned asset.
+	/// </summary>
+	public virtual void Awake()
+	{
+		((TextMesh)GetComponent(typeof(TextMesh))).text = itsTextAsset.text;
+		GetComponent<Renderer>().material.color = new Color(0f, 0f, 0.2f);
+	}
+}

@@ -35,8 +35,9 @@ public class RuleTests : GameTest
 	[Fact]
 	public void FullClearsMakeTheStreakAndFiveOfAThousandEarnTheBadgeForGood()
 	{
-		for (int i = 0; i < 4; i++) Play(32, 0);
-		Assert.Equal(0, Pref("Cert1"));
+		// Five full clears under 1000, four others of 1024, then four full clears of 1024: no badge yet.
+		for (int i = 0; i < 13; i++) Play(i < 5 ? 31 : 32, (4 < i && i < 9) ? 1 : 0);
+		Assert.Equal(new[] { 4, 5, 4096, 4805, 0 }, Prefs("ContClear", "ContMax", "ContScore", "ContRecord", "Cert1"));
 		Play(32, 0);
 		Assert.Equal(new[] { 5, 5, 5120, 5120, 1 }, Prefs("ContClear", "ContMax", "ContScore", "ContRecord", "Cert1"));
 		Play(2, 1);

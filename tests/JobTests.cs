@@ -38,10 +38,15 @@ public class JobTests : GameTest
 		int score = Group(Board, group).Count * Group(Board, group).Count;
 		Click(group);
 		Host.RunSeconds(2);
+		Run("click 385 25");
+		Host.RunSeconds(3);
 		Run("click 285 455");
-		Assert.Equal(score, Pref("GameRecord6"));
+		Assert.Equal(score - 1, Pref("GameRecord6"));
 		Assert.Equal(6, Pref("TopStatus1"));
-		Host.RunSeconds(5);
+		Host.RunSeconds(1.5f);
+		Assert.InRange(Board.Count(cell => 0 <= cell), 1, 99);
+		Host.RunSeconds(3.5f);
+		Assert.Equal(1, GameObject.Find("Board").transform.right.x, 3);
 		Assert.Equal(100, Board.Count(cell => 0 <= cell));
 		Assert.Equal("0", Beside("得点"));
 	}

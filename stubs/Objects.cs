@@ -60,8 +60,6 @@ namespace UnityEngine
 			Host.Awaken(this);
 		}
 
-		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
 		public Component AddComponent(Type componentType)
 		{
 			Component component = (Component)Activator.CreateInstance(componentType);

@@ -35,7 +35,7 @@ public class JobTests : GameTest
 		Assert.Equal("0", Beside("得点"));
 
 		int group = Enumerable.Range(0, 100).First(cell => 1 < Group(Board, cell).Count);
-		int score = Group(Board, group).Count * Group(Board, group).Count;
+		int score = (int)System.Math.Pow(Group(Board, group).Count, 2);
 		Click(group);
 		Host.RunSeconds(2);
 		Run("click 385 25");
@@ -63,7 +63,8 @@ public class JobTests : GameTest
 
 		Host.Press(X(cell), Y(cell));
 		Host.RunFrame();
-		Assert.Equal(group, Enumerable.Range(0, 100).Where(i => Board[i] == colour * 10 + 1));
+		int[] pressed = Board;
+		Assert.Equal(group, Enumerable.Range(0, 100).Where(i => pressed[i] == colour * 10 + 1));
 		Host.Release(X(cell), Y(cell));
 		Host.RunFrame();
 		Click(other);

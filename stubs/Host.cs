@@ -109,7 +109,7 @@ namespace UnityEngine
 			root.transform.itsChildren.SelectMany(child => Tree(child.gameObject)).Prepend(root);
 
 		static MonoBehaviour[] Scripts() =>
-			Live().SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(s => s.enabled && s.isAwake).ToArray();
+			Object.FindObjectsOfType<MonoBehaviour>().Where(s => s.enabled && s.isAwake).ToArray();
 
 		internal static void Awaken(GameObject go)
 		{

@@ -57,7 +57,7 @@ namespace UnityEngine
 		{
 			Vector3 unit = direction * (1 / direction.magnitude);
 			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach (BoxCollider box in Host.Live().SelectMany(go => go.GetComponents<BoxCollider>()))
+			foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
 			{
 				float distance = box.Intersect(origin, unit);
 				if (0 <= distance && distance <= maxDistance) hits.Add(new RaycastHit { collider = box, distance = distance });

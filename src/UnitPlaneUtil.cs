@@ -38,8 +38,8 @@ public class UnitPlaneUtil : MonoBehaviour
 	{
 		float uMin = Mathf.Clamp(itsUvRect.xMin, 0f, 1f);
 		float uMax = Mathf.Clamp(itsUvRect.xMax, 0f, 1f);
-		float vBottom = 1 - Mathf.Clamp(itsUvRect.yMin, 0f, 1f);
-		float vTop = 1 - Mathf.Clamp(itsUvRect.yMax, 0f, 1f);
+		float vBottom = 1 - Mathf.Clamp(itsUvRect.yMax, 0f, 1f);
+		float vTop = 1 - Mathf.Clamp(itsUvRect.yMin, 0f, 1f);
 		Vector2[] uvs = new Vector2[4];
 		// The direction picks one of four rotations of the same corners by changing which vertex
 		// gets each corner; any value outside 0..2 uses the last layout.

@@ -116,10 +116,10 @@ public class RuleTests : GameTest
 	{
 		UnitPlaneUtil plane = GameObject.Find("CubeColorPlane").GetComponent<UnitPlaneUtil>();
 		float[][] layouts = {
-			new[] { 0.25f, 0, 0.375f, 0, 0.25f, 0.5f, 0.375f, 0.5f },
-			new[] { 0.375f, 0, 0.375f, 0.5f, 0.25f, 0, 0.25f, 0.5f },
-			new[] { 0.375f, 0.5f, 0.25f, 0.5f, 0.375f, 0, 0.25f, 0 },
-			new[] { 0.25f, 0.5f, 0.25f, 0, 0.375f, 0.5f, 0.375f, 0 } };
+			new[] { 0.25f, 0.5f, 0.375f, 0.5f, 0.25f, 0, 0.375f, 0 },
+			new[] { 0.375f, 0.5f, 0.375f, 0, 0.25f, 0.5f, 0.25f, 0 },
+			new[] { 0.375f, 0, 0.25f, 0, 0.375f, 0.5f, 0.25f, 0.5f },
+			new[] { 0.25f, 0, 0.25f, 0.5f, 0.375f, 0, 0.375f, 0.5f } };
 		for (int direction = 0; direction < 4; direction++)
 		{
 			plane.SetUV(new Rect(0.25f, 0.5f, 0.125f, 0.75f), direction);

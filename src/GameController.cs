@@ -116,7 +116,7 @@ public class GameController : MonoBehaviour
 			{
 				if (0 < hTurn) CommandRight(); else CommandLeft();
 			}
-			if (Input.GetButtonDown("SwitchCubeType") && !Input.GetButtonDown("Void"))
+			if (Input.GetButtonDown("SwitchCubeType") && !Input.GetButton("Void"))
 			{
 				if (itsCubeType < 3) itsCubeType++; else itsCubeType = 0;
 				this.ChangeCubeType();

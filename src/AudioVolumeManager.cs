@@ -18,7 +18,6 @@ public class AudioVolumeManager : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		AudioVolumeManager audioVolumeManager = this;
 		if (0 < Extensions.get_length(itsPrefsKey))
 		{
 			// Saved values are clamped so a bad stored number still gives a valid 0..1000
@@ -29,14 +28,13 @@ public class AudioVolumeManager : MonoBehaviour
 		{
 			itsCurrentPosition = Mathf.Clamp(itsDefaultPosition, 0, 1000);
 		}
-		audioVolumeManager.SetAudioVolume(itsCurrentPosition);
+		SetAudioVolume(itsCurrentPosition);
 	}
 
 	public virtual void SetVolumePosition(int thePosition)
 	{
-		AudioVolumeManager audioVolumeManager = this;
 		itsCurrentPosition = Mathf.Clamp(thePosition, 0, 1000);
-		audioVolumeManager.SetAudioVolume(itsCurrentPosition);
+		SetAudioVolume(itsCurrentPosition);
 	}
 
 	/// <summary>

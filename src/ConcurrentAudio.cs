@@ -36,7 +36,7 @@ public class ConcurrentAudio : MonoBehaviour
 	{
 		int i = default(int);
 		itsAudioSource = GetComponentsInChildren<AudioSource>();
-		itsAudioCount = Extensions.get_length((System.Array)itsAudioSource);
+		itsAudioCount = Extensions.get_length(itsAudioSource);
 		itsBaseVolume = new float[itsAudioCount];
 		i = 0;
 		while (i < itsAudioCount)
@@ -49,10 +49,8 @@ public class ConcurrentAudio : MonoBehaviour
 
 	public virtual void PlayAudio(float theDelay)
 	{
-		ConcurrentAudio concurrentAudio = this;
-		int phase = itsPhase;
 		// Only a stopped player starts the coroutine; calls in phase 1 or 2 do nothing.
-		if (phase == 0)
+		if (itsPhase == 0)
 		{
 			if (0 < theDelay)
 			{
@@ -65,10 +63,10 @@ public class ConcurrentAudio : MonoBehaviour
 				itsPhase = 2;
 				itsVolumeRate = 1f;
 			}
-			concurrentAudio.SetVolumeLevel();
-			StartCoroutine(concurrentAudio.PlaySequence());
+			SetVolumeLevel();
+			StartCoroutine(PlaySequence());
 		}
-		else if (phase == 3)
+		else if (itsPhase == 3)
 		{
 			if (0 < theDelay)
 			{
@@ -79,16 +77,15 @@ public class ConcurrentAudio : MonoBehaviour
 			{
 				itsPhase = 2;
 				itsVolumeRate = 1f;
-				concurrentAudio.SetVolumeLevel();
+				SetVolumeLevel();
 			}
 		}
 	}
 
 	public virtual void StopAudio(float theDelay)
 	{
-		int phase = itsPhase;
 		// A zero delay sets the rate to 0 so the coroutine stops the sources on its next pass.
-		if (phase == 2 || phase == 1)
+		if (itsPhase == 2 || itsPhase == 1)
 		{
 			itsPhase = 3;
 			if (0 < theDelay)
@@ -112,8 +109,7 @@ public class ConcurrentAudio : MonoBehaviour
 		isActive = true;
 		while (isActive)
 		{
-			int phase = itsPhase;
-			if (phase == 1)
+			if (itsPhase == 1)
 			{
 				itsVolumeRate += itsVolumeSpeed * Time.deltaTime;
 				if (1f < itsVolumeRate)
@@ -123,7 +119,7 @@ public class ConcurrentAudio : MonoBehaviour
 				}
 				SetVolumeLevel();
 			}
-			else if (phase == 3)
+			else if (itsPhase == 3)
 			{
 				itsVolumeRate -= itsVolumeSpeed * Time.deltaTime;
 				if (itsVolumeRate < 0f)

@@ -93,7 +93,7 @@ public class GameController : MonoBehaviour
 
 	public IEnumerator Start()
 	{
-		itsGuardPlane = (GameObject)GameObject.Find("GuardPlane");
+		itsGuardPlane = GameObject.Find("GuardPlane");
 		itsGuiMatrix = ScreenManager.GetGuiMatrix(Vector2.zero, 1, 0);
 		yield return new WaitForSeconds(2);
 		isGameOpen = true;
@@ -104,7 +104,6 @@ public class GameController : MonoBehaviour
 	{
 		float hTurn;
 		RaycastHit[] hits;
-		RaycastHit hit;
 		int indexY;
 		int indexT;
 
@@ -143,9 +142,8 @@ public class GameController : MonoBehaviour
 				// Each row is scanned from one unit left of column 0 for 11 units so the ray
 				// covers all ten columns.
 				hits = Physics.RaycastAll(itsBasePoint + new Vector3(-1, indexY, 0), itsScanVector, 11);
-				foreach (RaycastHit h in hits)
+				foreach (RaycastHit hit in hits)
 				{
-					hit = (RaycastHit)h;
 					if (hit.transform.tag == "GameCube")
 						((CubeMotor)(hit.transform.parent.GetComponent(typeof(CubeMotor)))).TestFalling();
 				}
@@ -161,12 +159,10 @@ public class GameController : MonoBehaviour
 
 	void ChangeCubeType()
 	{
-		CubeAction theER;
 		CubeAction.SetCubeType(itsCubeType);
 		foreach (CubeAction action in itsCubeActions)
 		{
-			theER = (CubeAction)action;
-			theER.FaceChanged();
+			action.FaceChanged();
 		}
 		PlayerPrefs.SetInt("CubeType", itsCubeType);
 	}
@@ -445,8 +441,7 @@ public class GameController : MonoBehaviour
 				indexT = indexY * 10 + indexX;
 				itsCubeActions[indexT].PlaceCube(itsBasePoint + new Vector3(indexX, indexY, 0));
 				itsGameCubes[indexT].transform.parent = itsTransform;
-				int x = itsCubeActions[indexT].RefColor();
-				itsCubeCount[x] += 1;
+				itsCubeCount[itsCubeActions[indexT].RefColor()] += 1;
 				itsCubeCount[5] += 1;
 			}
 		}

@@ -52,14 +52,13 @@ public class ScreenManager : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		ScreenManager screenManager = this;
 		itsCamera = GetComponent<Camera>();
 		itsStandardSize = new Vector2(itsStandardWidth, itsStandardHeight);
 		// Aspect is scaled by 90 on both sides; only the ratio of the two is used.
 		itsStandardAspect = 90f * itsStandardWidth / itsStandardHeight;
 		itsCurrentWidth = itsStandardWidth;
 		itsCurrentHeight = itsStandardHeight;
-		screenManager.SetupAspect();
+		SetupAspect();
 	}
 
 	public virtual IEnumerator Start()

@@ -17,17 +17,15 @@ public class UnitPlaneUtil : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		UnitPlaneUtil unitPlaneUtil = this;
 		itsMesh = ((MeshFilter)GetComponent(typeof(MeshFilter))).mesh;
-		unitPlaneUtil.SetupUV();
+		SetupUV();
 	}
 
 	public virtual void SetUV(Rect theRect, int theDirection)
 	{
-		UnitPlaneUtil unitPlaneUtil = this;
 		itsUvRect = theRect;
 		itsUvDirection = theDirection;
-		unitPlaneUtil.SetupUV();
+		SetupUV();
 	}
 
 	/// <summary>
@@ -43,22 +41,21 @@ public class UnitPlaneUtil : MonoBehaviour
 		Vector2[] uvs = new Vector2[4];
 		// The direction picks one of four rotations of the same corners by changing which vertex
 		// gets each corner; any value outside 0..2 uses the last layout.
-		int direction = itsUvDirection;
-		if (direction == 0)
+		if (itsUvDirection == 0)
 		{
 			uvs[0] = new Vector2(uMin, vTop);
 			uvs[1] = new Vector2(uMax, vTop);
 			uvs[2] = new Vector2(uMin, vBottom);
 			uvs[3] = new Vector2(uMax, vBottom);
 		}
-		else if (direction == 1)
+		else if (itsUvDirection == 1)
 		{
 			uvs[2] = new Vector2(uMin, vTop);
 			uvs[0] = new Vector2(uMax, vTop);
 			uvs[3] = new Vector2(uMin, vBottom);
 			uvs[1] = new Vector2(uMax, vBottom);
 		}
-		else if (direction == 2)
+		else if (itsUvDirection == 2)
 		{
 			uvs[3] = new Vector2(uMin, vTop);
 			uvs[2] = new Vector2(uMax, vTop);

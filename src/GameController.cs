@@ -47,10 +47,10 @@ public class GameController : MonoBehaviour
 		int indexT;
 
 		itsTransform = base.transform;
-		itsAudio = (AudioSource)GetComponent(typeof(AudioSource));
-		itsMotor = (BaseMotor)GetComponent(typeof(BaseMotor));
-		itsScoreManager = (GameScoreManager)GetComponent(typeof(GameScoreManager));
-		itsDeadendTester = (DeadendTester)GetComponent(typeof(DeadendTester));
+		itsAudio = GetComponent<AudioSource>();
+		itsMotor = GetComponent<BaseMotor>();
+		itsScoreManager = GetComponent<GameScoreManager>();
+		itsDeadendTester = GetComponent<DeadendTester>();
 		// Offsetting by -4.5 centres the 10×10 grid on this transform, so cell 0 sits at (-4.5,
 		// -4.5) and cell 9 at (+4.5, -4.5).
 		itsBasePoint = itsTransform.position + new Vector3(-4.5f, -4.5f, -1f);
@@ -85,8 +85,8 @@ public class GameController : MonoBehaviour
 				// every game instead of being re-instantiated.
 				itsGameCubes[indexT] = (GameObject)Instantiate(itsGameCube
 					, itsBasePoint + new Vector3(indexX, indexY, 101), Quaternion.identity);
-				itsCubeMotors[indexT] = (CubeMotor)itsGameCubes[indexT].GetComponent(typeof(CubeMotor));
-				itsCubeActions[indexT] = (CubeAction)itsGameCubes[indexT].GetComponent(typeof(CubeAction));
+				itsCubeMotors[indexT] = itsGameCubes[indexT].GetComponent<CubeMotor>();
+				itsCubeActions[indexT] = itsGameCubes[indexT].GetComponent<CubeAction>();
 			}
 		}
 	}
@@ -145,7 +145,7 @@ public class GameController : MonoBehaviour
 				foreach (RaycastHit hit in hits)
 				{
 					if (hit.transform.tag == "GameCube")
-						((CubeMotor)(hit.transform.parent.GetComponent(typeof(CubeMotor)))).TestFalling();
+						hit.transform.parent.GetComponent<CubeMotor>().TestFalling();
 				}
 			}
 			for (indexT = 0; indexT < 100; indexT++)

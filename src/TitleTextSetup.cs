@@ -14,7 +14,7 @@ public class TitleTextSetup : MonoBehaviour
 	/// </summary>
 	public virtual void Awake()
 	{
-		((TextMesh)GetComponent(typeof(TextMesh))).text = itsTextAsset.text;
+		GetComponent<TextMesh>().text = itsTextAsset.text;
 		GetComponent<Renderer>().material.color = new Color(0f, 0f, 0.2f);
 	}
 }

@@ -17,7 +17,7 @@ public class UnitPlaneUtil : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		itsMesh = ((MeshFilter)GetComponent(typeof(MeshFilter))).mesh;
+		itsMesh = GetComponent<MeshFilter>().mesh;
 		SetupUV();
 	}
 

@@ -69,8 +69,7 @@ namespace UnityEngine
 			return component;
 		}
 
-		public Component GetComponent(Type type) => itsComponents.FirstOrDefault(type.IsInstanceOfType);
-		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
+		public T GetComponent<T>() where T : Component => GetComponents<T>().FirstOrDefault();
 		internal IEnumerable<T> GetComponents<T>() where T : Component => itsComponents.OfType<T>();
 
 		public T[] GetComponentsInChildren<T>() where T : Component =>
@@ -96,7 +95,6 @@ namespace UnityEngine
 
 		internal override bool IsAlive => !isDestroyed && gameObject.IsAlive;
 
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 		public T[] GetComponentsInChildren<T>() where T : Component => gameObject.GetComponentsInChildren<T>();
 

@@ -265,7 +265,7 @@ public class GameController : MonoBehaviour
 			GUI.BeginGroup(new Rect(5, 152, 85, 185), string.Empty);
 			// The label indent follows the board angle mod 90°, peaking at 30 pixels at 45° and
 			// returning to 0 at each quarter turn.
-			indent = Mathf.Sin(Mathf.Repeat(Vector3.Angle(itsTransform.right, itsScanVector), 90) * 2 * 0.017453292f) * 30;
+			indent = Mathf.Sin(Mathf.Repeat(Vector3.Angle(itsTransform.right, itsScanVector), 90) * 2 * Mathf.Deg2Rad) * 30;
 			GUI.Label(new Rect(40 - indent, 0, 45, 25), "個数", itsColorStyle[6]);
 			for (indexC = 0; indexC < 5; indexC++)
 				GUI.Label(new Rect(40 - indent, 30 + indexC * 25, 40, 25)

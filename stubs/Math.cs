@@ -156,6 +156,8 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float Deg2Rad = (float)(Math.PI / 180);
+
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Min(float a, float b) => Math.Min(a, b);
 		public static int Min(int a, int b) => Math.Min(a, b);

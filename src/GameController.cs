@@ -225,7 +225,7 @@ public class GameController : MonoBehaviour
 	void DeadendTest()
 	{
 		int[] scanData = null;
-		Vector3 csvBasePos;
+		Vector3 cubeOffset;
 		int indexT;
 		int indexC;
 		int indexX;
@@ -238,9 +238,9 @@ public class GameController : MonoBehaviour
 			{
 				if (itsCubeActions[indexC].GetCubeActive())
 				{
-					csvBasePos = itsGameCubes[indexC].transform.position - itsBasePoint;
-					indexX = Mathf.RoundToInt(csvBasePos.x);
-					indexY = Mathf.RoundToInt(csvBasePos.y);
+					cubeOffset = itsGameCubes[indexC].transform.position - itsBasePoint;
+					indexX = Mathf.RoundToInt(cubeOffset.x);
+					indexY = Mathf.RoundToInt(cubeOffset.y);
 					// The grid cell is recovered from the cube's world position rather than its
 					// slot index, because cubes move after turns and falls.
 					indexT = indexY * 10 + indexX;

@@ -31,7 +31,7 @@ public class GameScoreManager : MonoBehaviour
 	int					itsCurrentRecord1, itsCurrentRecord2;
 
 	string[]			itsGameRecordKey, itsTopRecordKey, itsTopStatusKey;
-	string[]			itsStatusLasbel;
+	string[]			itsStatusLabel;
 
 	bool				isRecordDetail;
 
@@ -82,14 +82,14 @@ public class GameScoreManager : MonoBehaviour
 		itsTopStatusKey[3] = "TopStatus4";
 		itsTopStatusKey[4] = "TopStatus5";
 
-		itsStatusLasbel = new string[7];
-		itsStatusLasbel[0] = "完成";
-		itsStatusLasbel[1] = "残１";
-		itsStatusLasbel[2] = "残２";
-		itsStatusLasbel[3] = "残３";
-		itsStatusLasbel[4] = "残４";
-		itsStatusLasbel[5] = "残５";
-		itsStatusLasbel[6] = "失敗";
+		itsStatusLabel = new string[7];
+		itsStatusLabel[0] = "完成";
+		itsStatusLabel[1] = "残１";
+		itsStatusLabel[2] = "残２";
+		itsStatusLabel[3] = "残３";
+		itsStatusLabel[4] = "残４";
+		itsStatusLabel[5] = "残５";
+		itsStatusLabel[6] = "失敗";
 	}
 
 	public void Start()
@@ -207,7 +207,7 @@ public class GameScoreManager : MonoBehaviour
 			// turned details off.
 			if (isRecordDetail || isForceDetail) {
 				for (int i = 0; i < 7; i++) {
-					GUI.Label(new Rect(0, 65 + (i * 25), 90, 25), itsStatusLasbel[i], itsTitleStyle);
+					GUI.Label(new Rect(0, 65 + (i * 25), 90, 25), itsStatusLabel[i], itsTitleStyle);
 					if (i == itsCurrentRecord1 || i == itsForceCurrent1) {
 						GUI.Label(new Rect(0, 65 + (i * 25), 90, 25), itsGameRecord[i].ToString(), itsCurrentStyle);
 					} else {
@@ -221,7 +221,7 @@ public class GameScoreManager : MonoBehaviour
 					// ignores scores of 0 or below.
 					if (0 < itsTopRecord[i]) {
 						// itsTopStatus must stay within 0..6 or this index goes out of range.
-						GUI.Label(new Rect(0, 280 + (i * 25), 90, 25), itsStatusLasbel[itsTopStatus[i]], itsTitleStyle);
+						GUI.Label(new Rect(0, 280 + (i * 25), 90, 25), itsStatusLabel[itsTopStatus[i]], itsTitleStyle);
 						if (i == itsCurrentRecord2 || i == itsForceCurrent2) {
 							GUI.Label(new Rect(0, 280 + (i * 25), 90, 25), itsTopRecord[i].ToString(), itsCurrentStyle);
 						} else {

@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-using UnityScript.Lang;
 using UnityEngine;
 using System;
 
@@ -18,7 +16,7 @@ public class AudioVolumeManager : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		if (0 < Extensions.get_length(itsPrefsKey))
+		if (0 < itsPrefsKey.Length)
 		{
 			// Saved values are clamped so a bad stored number still gives a valid 0..1000
 			// position.
@@ -54,7 +52,7 @@ public class AudioVolumeManager : MonoBehaviour
 	public virtual void SavePrefs()
 	{
 		// With an empty key nothing is saved, so the volume only lasts for the session.
-		if (0 < Extensions.get_length(itsPrefsKey))
+		if (0 < itsPrefsKey.Length)
 		{
 			PlayerPrefs.SetInt(itsPrefsKey, itsCurrentPosition);
 		}

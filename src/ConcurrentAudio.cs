@@ -1,8 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using System.Runtime.CompilerServices;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 /// <summary>
 /// Plays every child AudioSource together and fades them as one, keeping each source's own starting
@@ -36,7 +33,7 @@ public class ConcurrentAudio : MonoBehaviour
 	{
 		int i = default(int);
 		itsAudioSource = GetComponentsInChildren<AudioSource>();
-		itsAudioCount = Extensions.get_length(itsAudioSource);
+		itsAudioCount = itsAudioSource.Length;
 		itsBaseVolume = new float[itsAudioCount];
 		i = 0;
 		while (i < itsAudioCount)

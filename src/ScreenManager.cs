@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using System.Runtime.CompilerServices;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// Keeps the GUI and cameras letterboxed to a fixed standard size and tells registered cameras and

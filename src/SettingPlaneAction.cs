@@ -1,8 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using System.Runtime.CompilerServices;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class SettingPlaneAction : MonoBehaviour
@@ -143,7 +140,7 @@ public class SettingPlaneAction : MonoBehaviour
 			{
 				if (selectedType != itsCubeType)
 				{
-					print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(itsCubeType, " > "), selectedType));
+					print(itsCubeType + " > " + selectedType);
 					itsCubeType = selectedType;
 					// Selector destination is type times the 40-unit button pitch, so type 2 gives
 					// 40 * 2 = 80.

@@ -10,10 +10,6 @@ public class AudioVolumeManager : MonoBehaviour
 
 	private int itsCurrentPosition;
 
-	public AudioVolumeManager()
-	{
-	}
-
 	public virtual void Awake()
 	{
 		if (0 < itsPrefsKey.Length)

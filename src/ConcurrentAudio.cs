@@ -25,10 +25,6 @@ public class ConcurrentAudio : MonoBehaviour
 
 	private bool isActive;
 
-	public ConcurrentAudio()
-	{
-	}
-
 	public virtual void Start()
 	{
 		int i = default(int);

@@ -391,8 +391,4 @@ public class GameScoreManager : MonoBehaviour
 	{
 		itsGuiMatrix = theGuiMatrix;
 	}
-
-	public void Main()
-	{
-	}
 }

@@ -36,10 +36,6 @@ public class HelpAction : MonoBehaviour
 	bool				isOperationAvail;
 	Matrix4x4			itsGuiMatrix;
 
-	static	HelpAction()
-	{
-	}
-
 	public void Awake()
 	{
 		int				helpTextNum;
@@ -115,9 +111,5 @@ public class HelpAction : MonoBehaviour
 	public void ChangeGuiMatrix(Matrix4x4 theGuiMatrix)
 	{
 		itsGuiMatrix = theGuiMatrix;
-	}
-
-	public void Main()
-	{
 	}
 }

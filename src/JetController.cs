@@ -33,8 +33,4 @@ public class JetController : MonoBehaviour
 		itsAudio0.Stop();
 		itsAudio1.StopAudio(0f);
 	}
-
-	public void Main()
-	{
-	}
 }

@@ -29,8 +29,4 @@ public class NoticePlaneAction : MonoBehaviour
 	{
 		itsGuiMatrix = theGuiMatrix;
 	}
-
-	public void Main()
-	{
-	}
 }

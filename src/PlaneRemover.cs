@@ -13,8 +13,4 @@ public class PlaneRemover : MonoBehaviour
 	{
 		print("PlaneRemover");
 	}
-
-	public void Main()
-	{
-	}
 }

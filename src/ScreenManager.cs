@@ -40,14 +40,6 @@ public class ScreenManager : MonoBehaviour
 
 	private float itsStandardAspect;
 
-	static ScreenManager()
-	{
-	}
-
-	public ScreenManager()
-	{
-	}
-
 	public virtual void Awake()
 	{
 		itsCamera = GetComponent<Camera>();

@@ -11,10 +11,6 @@ public class ScreenManagerCamera : MonoBehaviour
 
 	private float itsAspectScale;
 
-	public ScreenManagerCamera()
-	{
-	}
-
 	/// <summary>
 	/// The inspector rect is taken as the base, so the letterbox is applied inside it and not on
 	/// top of itself.

@@ -3,10 +3,6 @@ using UnityEngine;
 [System.Serializable]
 public class ScreenManagerGui : MonoBehaviour
 {
-	public ScreenManagerGui()
-	{
-	}
-
 	/// <summary>
 	/// Passes the matrix on to any component on this object that has ChangeGuiMatrix, such as the
 	/// settings panel; objects without one are not an error.

@@ -38,10 +38,6 @@ public class SettingPlaneAction : MonoBehaviour
 
 	private Matrix4x4 itsGuiMatrix;
 
-	public SettingPlaneAction()
-	{
-	}
-
 	public virtual void Awake()
 	{
 		itsCubeType = 0;

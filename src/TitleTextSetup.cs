@@ -5,10 +5,6 @@ public class TitleTextSetup : MonoBehaviour
 {
 	public TextAsset itsTextAsset;
 
-	public TitleTextSetup()
-	{
-	}
-
 	/// <summary>
 	/// Requires a TextMesh and a Renderer on the same object; text comes from the assigned asset.
 	/// </summary>
